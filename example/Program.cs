@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-// Does the engine's part: builds the game's scene in code, runs the player loop and taps the buttons typed in.
+// Does the engine's part: builds the scene, runs the frames and taps the buttons typed in.
 public static class Program
 {
 	private static List<(GameObject screen, string name, Func<string, bool> tap)> buttons;
@@ -18,7 +18,7 @@ public static class Program
 		}
 	}
 
-	// Builds the scene, as Unity loads it, and runs its first frame.
+	// Builds the scene and runs its first frame.
 	public static string Build(bool debug)
 	{
 		PlayerLoop.NewScene();
@@ -43,7 +43,7 @@ public static class Program
 		library.libraryParentObject = new GameObject("Photos").transform;
 		library.libraryParentObject.SetParent(library.transform);
 
-		// The photo prefab, off screen as an asset is.
+		// The photo prefab, an asset off screen.
 		var prefabs = new GameObject("Prefabs");
 		prefabs.SetActive(false);
 		library.imagePrefab = Create<Image>("Photo", prefabs);
@@ -75,7 +75,7 @@ public static class Program
 		return Frames(1);
 	}
 
-	// Taps the button that the line names, or waits, and prints the screen; else lists the buttons on screen.
+	// Taps the button named or waits, and prints the screen; else lists the buttons shown.
 	public static string Command(string line)
 	{
 		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Append("").ToArray();

@@ -2,13 +2,14 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Debug variant: grabs one frame right at start and saves it, without adding it to the gallery.
+/// Debug variant: grabs the camera's first frame and saves it, without adding it to the gallery.
 /// </summary>
 public class DebugTakePicture : MonoBehaviour
 {
 	private WebCamTexture webCamTexture;
 	private RawImage photoView;
 	private int photoCounter;
+	private bool photoTaken;
 
 	private void Start()
 	{
@@ -16,12 +17,16 @@ public class DebugTakePicture : MonoBehaviour
 		photoView = GetComponent<RawImage>();
 		photoView.texture = webCamTexture;
 		webCamTexture.Play();
-
-		TakePhoto();
 	}
 
 	private void Update()
 	{
+		// The camera has no image until its first frame arrives.
+		if (!photoTaken && webCamTexture.didUpdateThisFrame)
+		{
+			photoTaken = true;
+			TakePhoto();
+		}
 	}
 
 

@@ -30,6 +30,8 @@ public class PhotoLibrary : MonoBehaviour
 		// disturb the loop.
 		foreach (Transform child in libraryParentObject)
 		{
+			Destroy(child.GetComponent<Image>().sprite.texture);
+			Destroy(child.GetComponent<Image>().sprite);
 			Destroy(child.gameObject);
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine and the camera: only what the scripts of src/ and the example call.
+// Stand-in for the Unity engine and the camera: what src/ and the example call.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,7 +19,7 @@ namespace UnityEngine
 			var map = new Dictionary<object, object>();
 			GameObject source = original as GameObject ?? ((Component)(object)original).gameObject;
 			Clone(source, null, map).name = source.name + "(Clone)";
-			// Copy each cloned component's fields; references into the original point into the clone.
+			// Copy the fields; references into the original point into the clone.
 			foreach (KeyValuePair<object, object> pair in map.Where(p => p.Key is Component && !(p.Key is Transform)))
 			{
 				for (Type type = pair.Key.GetType(); type != typeof(Component); type = type.BaseType)
@@ -54,15 +54,15 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj)
 		{
-			PlayerLoop.destroyed.Add((GameObject)obj);
+			PlayerLoop.destroyed.Add(obj);
 		}
 	}
 
-	// The scene and its player loop.
 	public static class PlayerLoop
 	{
 		internal static List<GameObject> objects = new List<GameObject>();
-		internal static List<GameObject> destroyed = new List<GameObject>();
+		internal static List<Object> destroyed = new List<Object>();
+		internal static Action betweenFrames;
 		internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		private static HashSet<MonoBehaviour> awoken = new HashSet<MonoBehaviour>();
 		private static HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
@@ -76,6 +76,7 @@ namespace UnityEngine
 			behaviours.Clear();
 			awoken.Clear();
 			started.Clear();
+			betweenFrames = null;
 		}
 
 		public static void RunFrame(float deltaTime)
@@ -84,12 +85,13 @@ namespace UnityEngine
 			Send("Awake", awoken.Add);
 			Send("Start", b => awoken.Contains(b) && started.Add(b));
 			Send("Update", started.Contains);
-			foreach (GameObject gameObject in destroyed)
+			foreach (GameObject gameObject in destroyed.OfType<GameObject>())
 			{
 				gameObject.transform.SetParent(null);
 				Forget(gameObject);
 			}
 			destroyed.Clear();
+			betweenFrames?.Invoke();
 		}
 
 		private static void Send(string message, Func<MonoBehaviour, bool> due)
@@ -177,14 +179,13 @@ namespace UnityEngine
 	public class Transform : Component, IEnumerable
 	{
 		private readonly List<Transform> children = new List<Transform>();
-		public System.Numerics.Vector3 eulerAngles;
 		public Vector2 localPosition;
 
 		public Transform parent { get; private set; }
 
+		// Nothing is drawn.
 		public void Rotate(float x, float y, float z)
 		{
-			eulerAngles += new System.Numerics.Vector3(x, y, z);
 		}
 
 		public void SetParent(Transform newParent)
@@ -250,7 +251,7 @@ namespace UnityEngine
 			pixels = new Color[width * height];
 		}
 
-		public Color[] GetPixels() => (Color[])pixels.Clone();
+		public Color[] GetPixels() => pixels;
 	}
 
 	public class Texture2D : Texture
@@ -261,7 +262,7 @@ namespace UnityEngine
 
 		public void SetPixels(Color[] colors) => colors.CopyTo(pixels, 0);
 
-		// There is no graphics card to upload to.
+		// Nothing is drawn.
 		public void Apply()
 		{
 		}
@@ -275,9 +276,11 @@ namespace UnityEngine
 		}
 	}
 
-	// The camera: its frames are the image that WEBCAM_IMAGE names; with none set, no camera is found.
+	// The camera: from the end of the frame it starts in, it shows the image WEBCAM_IMAGE names; with none, there is no camera.
 	public class WebCamTexture : Texture
 	{
+		public bool didUpdateThisFrame { get; private set; }
+
 		public WebCamTexture() : base(16, 16)
 		{
 		}
@@ -290,9 +293,8 @@ namespace UnityEngine
 				return;
 			}
 			ImageResult image = ImageResult.FromMemory(File.ReadAllBytes(path), StbImageSharp.ColorComponents.RedGreenBlueAlpha);
-			width = image.Width;
-			height = image.Height;
-			pixels = image.Data.Chunk(4).Select(p => new Color(p[0] / 255f, p[1] / 255f, p[2] / 255f, p[3] / 255f)).ToArray();
+			Color[] frame = image.Data.Chunk(4).Select(p => new Color(p[0] / 255f, p[1] / 255f, p[2] / 255f, p[3] / 255f)).ToArray();
+			PlayerLoop.betweenFrames += () => (width, height, pixels, didUpdateThisFrame) = (image.Width, image.Height, frame, true);
 		}
 	}
 

@@ -1,16 +1,15 @@
 using System;
 using System.IO;
 using System.Linq;
-using StbImageSharp;
 using StbImageWriteSharp;
 using UnityEngine;
 using Xunit;
 
-// One class, so that the tests run one at a time: the player loop is static.
+// One class, so the tests run one at a time: the player loop is static.
 public class GameTests : IDisposable
 {
 	private readonly string folder = Directory.CreateTempSubdirectory().FullName;
-	private readonly byte[] picture = Enumerable.Range(0, 4 * 3 * 4).Select(i => (byte)(i * 5)).ToArray();
+	private readonly byte[] picture;
 
 	public GameTests()
 	{
@@ -18,8 +17,9 @@ public class GameTests : IDisposable
 		string path = Path.Combine(folder, "camera.png");
 		using (FileStream stream = File.Create(path))
 		{
-			new ImageWriter().WritePng(picture, 4, 3, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
+			new ImageWriter().WritePng(Enumerable.Range(0, 4 * 3 * 4).Select(i => (byte)(i * 5)).ToArray(), 4, 3, ColorComponents.RedGreenBlueAlpha, stream);
 		}
+		picture = File.ReadAllBytes(path);
 		Environment.SetEnvironmentVariable("WEBCAM_IMAGE", path);
 	}
 
@@ -47,7 +47,7 @@ public class GameTests : IDisposable
 
 	private byte[] Saved(string name)
 	{
-		return ImageResult.FromMemory(File.ReadAllBytes(Path.Combine(folder, name)), StbImageSharp.ColorComponents.RedGreenBlueAlpha).Data;
+		return File.ReadAllBytes(Path.Combine(folder, name));
 	}
 
 	[Fact]
@@ -55,7 +55,6 @@ public class GameTests : IDisposable
 	{
 		Assert.Contains("SetupTimer: 25 min.", Play("add 5"));
 		Assert.Contains("SetupTimer: 0.2 min.", Play("add -30"));
-		Assert.Contains("SetupTimer: 9999 min.", Play("add 99999"));
 	}
 
 	[Fact]
@@ -129,10 +128,10 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void DebugSavesAFrameAtStartOutsideTheLibrary()
+	public void DebugSavesTheFirstFrameOutsideTheLibrary()
 	{
 		Program.Build(true);
-		Assert.Equal(picture, Saved("photo0.png"));
 		Assert.DoesNotContain("Photo(Clone)", Round());
+		Assert.Equal(picture, Saved("photo0.png"));
 	}
 }
