@@ -111,7 +111,7 @@ public class GameManager : MonoBehaviour
 		{
 			case GameStates.Start:
 				// timer tekst
-				setupTimerText.text = (runningRoundTimer) + " min.";
+				setupTimerText.text = runningRoundTimer + " min.";
 				break;
 			case GameStates.Hide:
 				// countdown
